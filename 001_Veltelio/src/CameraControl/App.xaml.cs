@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace CameraControl
+{
+	/// <summary>
+	/// Application entry point
+	/// </summary>
+	public partial class App : Application
+	{
+	}
+}
