@@ -64,9 +64,11 @@ namespace DRALETO.Encoder.Utils
 		/// <param name="command">The command.</param>
 		public override void SendCommand(Command command)
 		{
-			// getPayload returns an empty string for Init, PowerOff, PowerOn and Reset; Split then
-			// gives one element and indexing commandParts[1] throws IndexOutOfRangeException.
+			// getPayload returns an empty string for Init, PowerOff, PowerOn and Reset, which Axis
+			// has no request for, so nothing is sent for them.
 			var payload = this.getPayload(command);
+			if (string.IsNullOrEmpty(payload))
+				return;
 			var commandParts = payload.Split('|');
 			var method = commandParts[0];
 			var param = commandParts[1];

@@ -308,10 +308,11 @@ namespace DRALETO.Encoder.Utils
         }
 
         /// <summary>
-        /// IsOpen is not cleared here, so it stays true after the port is closed.
+        /// Leaves the object closed, so later commands send nothing.
         /// </summary>
         public virtual void Close()
         {
+            this.IsOpen = false;
             try
             {
                 if (this.serialPort.IsOpen)

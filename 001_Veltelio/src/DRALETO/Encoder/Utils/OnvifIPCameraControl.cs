@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -208,10 +209,11 @@ namespace DRALETO.Encoder.Utils
             else
             {
                 // For a given move, unused axes get 0; MoveLeft gives a pan of
-                // -Normalize(PanSpeed) and a tilt of 0.
+                // -Normalize(PanSpeed, 0, 1) and a tilt of 0: the speed sets the size, the
+                // direction the sign.
                 return getPTZXml
-                                (tilt * Normalize(PanSpeed, -1, 1),
-                               tiltalternate * Normalize(TiltSpeed, -1, 1),
+                                (tilt * Normalize(PanSpeed, 0, 1),
+                               tiltalternate * Normalize(TiltSpeed, 0, 1),
                                 0);
             }
         }
@@ -233,9 +235,8 @@ namespace DRALETO.Encoder.Utils
                         "</tptz:ContinuousMove>" + Environment.NewLine +
                         "</s:Body>" + Environment.NewLine +
                         "</s:Envelope>";
-            // double.ToString follows the current culture, so under a comma-decimal culture 0.5
-            // becomes "0,5" in the XML.
-            xml = xml.Replace("###ZOOM###", zoom.ToString());
+            // Written culture-invariant, as xs:float needs a point as the decimal separator.
+            xml = xml.Replace("###ZOOM###", zoom.ToString(CultureInfo.InvariantCulture));
 
             return xml;
         }
@@ -264,9 +265,9 @@ namespace DRALETO.Encoder.Utils
                         "</tptz:ContinuousMove>" + Environment.NewLine +
                         "</s:Body>" + Environment.NewLine +
                         "</s:Envelope>";
-            xml = xml.Replace("###PAN###", pan.ToString());
-            xml = xml.Replace("###TILT###", tilt.ToString());
-            xml = xml.Replace("###ZOOM###", zoom.ToString());
+            xml = xml.Replace("###PAN###", pan.ToString(CultureInfo.InvariantCulture));
+            xml = xml.Replace("###TILT###", tilt.ToString(CultureInfo.InvariantCulture));
+            xml = xml.Replace("###ZOOM###", zoom.ToString(CultureInfo.InvariantCulture));
 
             return xml;
         }
