@@ -6,5 +6,7 @@ set -euo pipefail
 cd "$(dirname "$0")/.."
 gcc -shared -fPIC -o stubs/serial/libptymodemlines.so stubs/serial/pty_modem_lines.c -ldl
 dotnet build PTZCameraControl.sln
-XDG_DATA_HOME="$(mktemp -d)" MONO_IOMAP=all LD_PRELOAD="$PWD/stubs/serial/libptymodemlines.so" \
+data="$(mktemp -d)"
+trap 'rm -rf "$data"' EXIT
+XDG_DATA_HOME="$data" MONO_IOMAP=all LD_PRELOAD="$PWD/stubs/serial/libptymodemlines.so" \
     dotnet test PTZCameraControl.sln --no-build "$@"

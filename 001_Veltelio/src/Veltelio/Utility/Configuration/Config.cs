@@ -73,8 +73,19 @@ public class Config
         Update();
     }
 
+    /// <summary>
+    /// Keeps the current file under the backup name, then puts the default settings in place and
+    /// saves them.
+    /// </summary>
     public void Reset()
     {
+        if (SourceExists())
+        {
+            File.Copy(getConfigFilePath(), getConfigFilePathForBackup(), true);
+        }
+
+        config.General = new GeneralConfig();
+        Serialize(config);
     }
 
     static private void Serialize(Config config)

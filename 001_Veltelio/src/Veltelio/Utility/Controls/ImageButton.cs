@@ -21,11 +21,11 @@ public class ImageButton : Button
 
     public static readonly DependencyProperty ImageWidthProperty =
         DependencyProperty.Register("ImageWidth", typeof(double), typeof(ImageButton),
-        new UIPropertyMetadata(null));
+        new UIPropertyMetadata(double.NaN));
 
     public static readonly DependencyProperty ImageHeightProperty =
         DependencyProperty.Register("ImageHeight", typeof(double), typeof(ImageButton),
-        new UIPropertyMetadata(null));
+        new UIPropertyMetadata(double.NaN));
 
     /// <summary>
     /// The background is visible by default until a style or caller changes it.
@@ -36,7 +36,7 @@ public class ImageButton : Button
 
     public static readonly DependencyProperty BackgroundOpacityProperty =
         DependencyProperty.Register("BackgroundOpacity", typeof(double), typeof(ImageButton),
-       new UIPropertyMetadata(null));
+       new UIPropertyMetadata(1.0));
 
     public ImageSource ImageSource
     {

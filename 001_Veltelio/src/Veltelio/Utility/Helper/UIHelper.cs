@@ -1,6 +1,8 @@
 namespace Veltelio.Utility.Helper;
 
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -27,9 +29,25 @@ class UIHelper
         key == Key.Home || key == Key.End || key == Key.PageUp || key == Key.PageDown;
     }
 
+    /// <summary>
+    /// Maps each row's name ([1]) to the indexes of the rows that carry it, in row order.
+    /// </summary>
     internal static IDictionary<string, IList<int>> GetCommandItemIndex(object[][] controls)
     {
-        return null;
+        IDictionary<string, IList<int>> retValue = new Dictionary<string, IList<int>>();
+
+        for (int i = 0; i <= controls.GetUpperBound(0); i++)
+        {
+            var name = controls[i][1].ToString();
+            if (!retValue.ContainsKey(name))
+            {
+                retValue.Add(name, new List<int>());
+            }
+
+            retValue[name].Add(i);
+        }
+
+        return retValue;
     }
 
     /// <summary>
@@ -53,8 +71,33 @@ class UIHelper
         return commandItem;
     }
 
+    /// <summary>
+    /// The value a configuration control holds: a TextBox's text, a PasswordBox's password, a
+    /// CheckBox's checked state, a ComboBox's selected value or a Slider's value; null for others.
+    /// </summary>
     public static object GetControlValue(Control c)
     {
+        if (c is TextBox)
+        {
+            return ((TextBox)c).Text;
+        }
+        else if (c is PasswordBox)
+        {
+            return ((PasswordBox)c).Password;
+        }
+        else if (c is CheckBox)
+        {
+            return ((CheckBox)c).IsChecked == true;
+        }
+        else if (c is ComboBox)
+        {
+            return ((ComboBox)c).SelectedValue;
+        }
+        else if (c is Slider)
+        {
+            return ((Slider)c).Value;
+        }
+
         return null;
     }
 
@@ -314,8 +357,31 @@ class UIHelper
         }
     }
 
+    /// <summary>
+    /// Puts a value into a configuration control of the kinds GetControlValue reads; other controls,
+    /// radio buttons among them, are left alone.
+    /// </summary>
     public static void SetControlValue(Control c, object value)
     {
-
+        if (c is TextBox)
+        {
+            ((TextBox)c).Text = Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+        else if (c is PasswordBox)
+        {
+            ((PasswordBox)c).Password = Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+        else if (c is CheckBox)
+        {
+            ((CheckBox)c).IsChecked = Convert.ToBoolean(value, CultureInfo.InvariantCulture);
+        }
+        else if (c is ComboBox)
+        {
+            ((ComboBox)c).SelectedValue = value;
+        }
+        else if (c is Slider)
+        {
+            ((Slider)c).Value = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+        }
     }
 }
