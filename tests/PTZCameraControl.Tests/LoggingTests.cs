@@ -7,7 +7,7 @@ namespace PTZCameraControl.Tests
 {
     public class LoggingTests
     {
-        private class RecordingListener : TraceListener
+        internal class RecordingListener : TraceListener
         {
             public readonly List<string> Lines = new List<string>();
             public override void Write(string message) { }
