@@ -91,11 +91,6 @@ namespace PTZCameraControl.Tests
             return udp.Receive(ref from);
         }
 
-        public bool NothingArrives()
-        {
-            return !udp.Client.Poll(500 * 1000, SelectMode.SelectRead);
-        }
-
         public void Dispose()
         {
             udp.Close();
