@@ -79,6 +79,10 @@ namespace PTZCameraControl.Tests
             using (var pair = new SerialPair())
             {
                 var camera = open("Visca", pair);
+                camera.Open();
+                Assert.True(camera.IsOpen);
+                camera.SendCommand(Cmd.ZoomIn);
+                Assert.Equal("81-01-04-07-27-FF", Hex(pair.Read(6)));
                 camera.CameraNumber = 2;
                 camera.PanSpeed = 50;
                 camera.TiltSpeed = 100;
@@ -109,10 +113,12 @@ namespace PTZCameraControl.Tests
             using (var pair = new SerialPair())
             {
                 var camera = open("Canon", pair);
+                camera.SendCommand(Cmd.ZoomIn);
+                Assert.Equal("FF-30-31-00-B4-31-37-EF-FF-30-31-00-A2-32-EF", Hex(pair.Read(15)));
                 camera.PanSpeed = 40;
                 camera.TiltSpeed = 100;
                 camera.SendCommand(Cmd.MoveRight);
-                Assert.Equal("FF-30-31-00-50-31-33-43-EF-FF-30-31-00-51-33-31-38-EF-FF-30-31-00-60-31-30-EF", Hex(pair.Read(26)));
+                Assert.Equal("FF-30-31-00-50-31-34-34-EF-FF-30-31-00-51-33-32-30-EF-FF-30-31-00-60-31-30-EF", Hex(pair.Read(26)));
                 camera.ZoomSpeed = 50;
                 camera.SendCommand(Cmd.ZoomIn);
                 Assert.Equal("FF-30-31-00-B4-31-33-EF-FF-30-31-00-A2-32-EF", Hex(pair.Read(15)));
@@ -134,7 +140,7 @@ namespace PTZCameraControl.Tests
                 Assert.Equal("FF-01-00-25-00-09-2F-FF-01-00-20-20-00-41", Hex(pair.Read(14)));
                 camera.CameraNumber = 200;
                 camera.SendCommand(Cmd.Home);
-                Assert.Equal("FF-C8-00-70-00-22-5A", Hex(pair.Read(7)));
+                Assert.Equal("FF-C8-00-07-00-22-F1", Hex(pair.Read(7)));
                 camera.Close();
             }
         }
@@ -147,6 +153,8 @@ namespace PTZCameraControl.Tests
                 var camera = open("iSmart Pelco-D", pair);
                 camera.SendCommand(Cmd.Init);
                 Assert.Equal("FF-01-00-00-00-00-01-FF-01-00-07-00-51-59", Hex(pair.Read(14)));
+                camera.SendCommand(Cmd.Home);
+                Assert.Equal("FF-01-00-07-00-22-2A", Hex(pair.Read(7)));
                 camera.Close();
                 Assert.Equal("FF-01-00-07-00-50-58", Hex(pair.Read(7)));
                 Assert.False(camera.IsOpen);
@@ -229,8 +237,8 @@ namespace PTZCameraControl.Tests
         {
             using (var udp = new UdpStandIn())
             {
-                var camera = create("iSmart Visca over IP", "127.0.0.1", udp.Port);
-                camera.Open();
+                var camera = create("iSmart Visca over IP", null, udp.Port);
+                camera.Open("127.0.0.1");
                 Assert.Equal("82-00-81-01-04-3F-02-51-FF", hex(udp.Receive()));
                 camera.SendCommand(Cmd.Home);
                 Assert.Equal("82-00-81-01-06-04-FF", hex(udp.Receive()));
@@ -240,19 +248,41 @@ namespace PTZCameraControl.Tests
         }
 
         [Fact]
+        public void OpenWithAHostNameSendsToThatHost()
+        {
+            foreach (var protocol in new[] { "Visca over IP", "Sony Visca Over IP" })
+            {
+                using (var udp = new UdpStandIn())
+                {
+                    var camera = create(protocol, null, udp.Port);
+                    camera.Open("127.0.0.1");
+                    camera.SendCommand(Cmd.Home);
+                    Assert.EndsWith("81-01-06-04-FF", hex(udp.Receive()));
+                }
+            }
+        }
+
+        private static void waitWhileBusy(CameraControl camera)
+        {
+            for (int i = 0; i < 40 && camera.IsBusy; i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.False(camera.IsBusy);
+        }
+
+        [Fact]
         public void SendCommandAsyncSendsAndLeavesIsBusyFalse()
         {
             using (var udp = new UdpStandIn())
             {
                 var camera = create("Visca over IP", "127.0.0.1", udp.Port);
                 camera.Open();
+                camera.SendCommandAsync(Cmd.UnInit);
+                waitWhileBusy(camera);
                 camera.SendCommandAsync(Cmd.Home);
                 Assert.Equal("81-01-06-04-FF", hex(udp.Receive()));
-                for (int i = 0; i < 40 && camera.IsBusy; i++)
-                {
-                    Thread.Sleep(50);
-                }
-                Assert.False(camera.IsBusy);
+                waitWhileBusy(camera);
             }
         }
 
@@ -285,16 +315,19 @@ namespace PTZCameraControl.Tests
         {
             using (var http = new HttpStandIn())
             {
-                var camera = create("Bicom IP Camera", http.Address, 0);
+                var camera = create("Bicom IP Camera", null, 0);
                 camera.UserName = "admin";
                 camera.Password = "secret";
                 camera.PanSpeed = 100;
-                camera.Open();
+                camera.Open(http.Address);
                 camera.SendCommand(Cmd.MoveRight);
 
                 var request = http.NextRequest();
                 Assert.StartsWith("GET /rcp.xml?command=0x09A5&type=P_OCTET&direction=WRITE&num=1&payload=0x8000060110858F0000 HTTP/1.1", request);
                 Assert.Contains("Authorization: Basic YWRtaW46c2VjcmV0", request);
+                camera.TiltSpeed = 0;
+                camera.SendCommand(Cmd.MoveLeftUp);
+                Assert.Contains("&payload=0x8000060110850F8000 ", http.NextRequest());
             }
         }
     }
@@ -312,10 +345,9 @@ namespace PTZCameraControl.Tests
         private static CameraControl create(HttpStandIn http)
         {
             var camera = CameraControl.Create("Lumens Onvif");
-            camera.PortName = "127.0.0.1";
             camera.PortNumber = http.Port;
             camera.UserName = "admin";
-            camera.Open();
+            camera.Open("127.0.0.1");
             return camera;
         }
 
@@ -337,6 +369,9 @@ namespace PTZCameraControl.Tests
                 Assert.Contains("<tptz:PresetToken>Preset002</tptz:PresetToken>", preset);
 
                 Assert.Contains("<tt:PanTilt x=\"0\" y=\"0\"/>", send(camera, http, Cmd.MoveStop));
+
+                camera.ZoomSpeed = 50;
+                Assert.Contains("<tt:Zoom x=\"-0.5\"/>", send(camera, http, Cmd.ZoomOut));
             }
         }
 

@@ -118,6 +118,7 @@ namespace DRALETO.Encoder.Utils
 		/// <param name="portName">Port name</param>
 		public override void Open(string portName)
 		{
+			this.PortName = portName;
 			this.IsOpen = true;
 		}
 
@@ -260,6 +261,7 @@ namespace DRALETO.Encoder.Utils
 		/// </summary>
 		public void Dispose()
 		{
+			this.webClient.Dispose();
 		}
 
 		/// <summary>
@@ -355,6 +357,10 @@ namespace DRALETO.Encoder.Utils
 		/// <param name="e">The <see cref="DownloadStringCompletedEventArgs"/> instance containing the event data.</param>
 		private void WebClient_DownloadStringCompleted(object sender, DownloadStringCompletedEventArgs e)
 		{
+			// A failed request is logged; the queue goes on with the next command.
+			if (e.Error != null)
+				DRALETO.Framework.Logging.Logger.Log(e.Error);
+
 			//  Clear busy flag
 			this.isBusy = false;
 

@@ -55,6 +55,7 @@ namespace DRALETO.Encoder.Utils
 		/// <param name="portName">Port name</param>
 		public override void Open(string portName)
 		{
+			this.PortName = portName;
 			this.IsOpen = true;
 		}
 
@@ -122,10 +123,10 @@ namespace DRALETO.Encoder.Utils
 					cmd += "0" + getSpeed(this.PanSpeed) + "0000";
 					break;
 				case Command.MoveLeftDown:
-					cmd += "0" + getSpeed(this.TiltSpeed) + "0" + getSpeed(this.PanSpeed) + "00";
+					cmd += "0" + getSpeed(this.PanSpeed) + "0" + getSpeed(this.TiltSpeed) + "00";
 					break;
 				case Command.MoveLeftUp:
-					cmd += "0" + getSpeed(this.TiltSpeed) + "8" + getSpeed(this.PanSpeed) + "00";
+					cmd += "0" + getSpeed(this.PanSpeed) + "8" + getSpeed(this.TiltSpeed) + "00";
 					break;
 				case Command.MoveStop:
 					cmd += "000000";
@@ -140,10 +141,10 @@ namespace DRALETO.Encoder.Utils
 					cmd += "8" + getSpeed(this.PanSpeed) + "0000";
 					break;
 				case Command.MoveRightDown:
-					cmd += "8" + getSpeed(this.TiltSpeed) + "0" + getSpeed(this.PanSpeed) + "00";
+					cmd += "8" + getSpeed(this.PanSpeed) + "0" + getSpeed(this.TiltSpeed) + "00";
 					break;
 				case Command.MoveRightUp:
-					cmd += "8" + getSpeed(this.TiltSpeed) + "8" + getSpeed(this.PanSpeed) + "00";
+					cmd += "8" + getSpeed(this.PanSpeed) + "8" + getSpeed(this.TiltSpeed) + "00";
 					break;
 				case Command.SetPreset1:
 					cmd = "0x80000201B080070401";

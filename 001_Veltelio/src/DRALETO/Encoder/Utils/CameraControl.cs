@@ -198,7 +198,7 @@ namespace DRALETO.Encoder.Utils
 
         /// <summary>
         /// Writes nothing and reports nothing when the port is not open. A write timeout is
-        /// swallowed, so a command can be lost without notice.
+        /// logged and not thrown.
         /// </summary>
         private void sendCommand(byte[] command)
         {
@@ -208,8 +208,9 @@ namespace DRALETO.Encoder.Utils
                 {
                     this.serialPort.Write(command, 0, command.Length);
                 }
-                catch (TimeoutException)
+                catch (TimeoutException ex)
                 {
+                    Logger.Log(ex);
                 }
             }
         }
@@ -259,7 +260,8 @@ namespace DRALETO.Encoder.Utils
         }
 
         /// <summary>
-        /// Failures are logged and not thrown, so callers must check IsOpen afterwards.
+        /// Failures are logged and not thrown, so callers must check IsOpen afterwards. A port that
+        /// is already open is closed first and opened again.
         /// </summary>
         public virtual void Open()
         {
@@ -272,6 +274,8 @@ namespace DRALETO.Encoder.Utils
             {
                 // Cleared first so that a failure anywhere below leaves the object marked closed.
                 this.IsOpen = false;
+                if (this.serialPort.IsOpen)
+                    this.serialPort.Close();
                 this.configureSerialPort();
                 // Removing before adding keeps the handler count at one when Open is called more
                 // than once.
@@ -338,13 +342,20 @@ namespace DRALETO.Encoder.Utils
         }
 
         /// <summary>
-        /// Being async void, callers cannot await this method, and an exception from SendCommand
-        /// escapes it. IsBusy stays true if that happens.
+        /// Being async void, callers cannot await this method. An exception from SendCommand is
+        /// logged, and IsBusy is cleared after it.
         /// </summary>
         public virtual async void SendCommandAsync(Command command)
         {
             this.IsBusy = true;
-            await Task.Run(() => this.SendCommand(command));
+            try
+            {
+                await Task.Run(() => this.SendCommand(command));
+            }
+            catch (Exception ex)
+            {
+                Logger.Log(ex);
+            }
             this.IsBusy = false;
         }
 

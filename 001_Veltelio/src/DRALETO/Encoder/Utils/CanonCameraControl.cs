@@ -22,7 +22,8 @@ namespace DRALETO.Encoder.Utils
         public CanonCameraControl()
             : base()
         {
-            this.ZoomSpeed = 7;
+            // ZoomSpeed is a percentage; 100 gives the top zoom step 7.
+            this.ZoomSpeed = 100;
         }
 
         /// <summary>
@@ -39,13 +40,13 @@ namespace DRALETO.Encoder.Utils
 
         /// <summary>
         /// Writes the scaled speed as three ASCII hex digits. For example, 40 percent gives
-        /// (int)(0.4*792) = 316 = "13C", so the bytes are '1','3','C'. minSpeed is not added and
-        /// the value is not clamped; values above 0xFFF give more than three digits, and only the
-        /// first three are sent.
+        /// (int)(0.4*792) + 8 = 324 = "144", so the bytes are '1','4','4'. The value is not
+        /// clamped; values above 0xFFF give more than three digits, and only the first three are
+        /// sent.
         /// </summary>
         private static void getSpeed(int speed, int minSpeed, int maxSpeed, out byte speed1, out byte speed2, out byte speed3)
         {
-            var val = (int)((decimal)speed / 100 * (maxSpeed - minSpeed));
+            var val = (int)((decimal)speed / 100 * (maxSpeed - minSpeed)) + minSpeed;
             var hex = val.ToString("X3");
             speed1 = (byte)(hex[0]);
             speed2 = (byte)(hex[1]);

@@ -76,7 +76,7 @@ namespace DRALETO.Encoder.Utils
             {
                 case Command.Home:
                     {
-                        return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x70, 0x00, 0x22, 0x00 });
+                        return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x07, 0x00, 0x22, 0x00 });
                     }
 
                 case Command.Init:
@@ -230,7 +230,7 @@ namespace DRALETO.Encoder.Utils
 
         /// <summary>
         /// Only sends UnInit and closes when IsOpen is true. A failure in either step is logged and
-        /// not rethrown.
+        /// not rethrown, and the port is closed anyway.
         /// </summary>
         public override void Close()
         {
@@ -246,6 +246,7 @@ namespace DRALETO.Encoder.Utils
             catch (Exception e)
             {
                 DRALETO.Framework.Logging.Logger.Log(e);
+                base.Close();
             }
         }
     }

@@ -46,7 +46,8 @@ namespace DRALETO.Encoder.Utils
 
 		internal ISmartViscaCameraControl()
 		{
-			this.ZoomSpeed = 7;
+			// ZoomSpeed is a percentage; 100 gives the top zoom step 7.
+			this.ZoomSpeed = 100;
 		}
 
 		/// <summary>
@@ -202,7 +203,8 @@ namespace DRALETO.Encoder.Utils
 
 		/// <summary>
 		/// UnInit goes out before the base close so the link is still open for it. A failure is
-		/// logged instead of thrown, which means Close never throws from this class.
+		/// logged instead of thrown, and the port is closed anyway, so Close never throws from
+		/// this class.
 		/// </summary>
 		public override void Close()
 		{
@@ -217,6 +219,7 @@ namespace DRALETO.Encoder.Utils
 			catch (Exception ex)
 			{
 				Logger.Log(ex);
+				base.Close();
 			}
 		}
 

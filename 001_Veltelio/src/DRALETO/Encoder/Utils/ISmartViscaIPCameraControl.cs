@@ -47,6 +47,7 @@ namespace DRALETO.Encoder.Utils
 
 		public override void Open(string portName)
 		{
+			this.PortName = portName;
 			this.SendCommand(Command.Init);
 			this.IsOpen = true;
 		}

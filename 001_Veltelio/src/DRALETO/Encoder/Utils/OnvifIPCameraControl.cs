@@ -42,6 +42,8 @@ namespace DRALETO.Encoder.Utils
             RelativeMovement = 3;
             authenticationScheme = AuthenticationScheme.Digest;
             PortNumber = 8080;
+            // Zoom goes at full speed until ZoomSpeed is set.
+            ZoomSpeed = 100;
         }
 
         public int RelativeMovement { get; set; }
@@ -91,6 +93,7 @@ namespace DRALETO.Encoder.Utils
 
         public override void Open(string portName)
         {
+            this.PortName = portName;
             this.IsOpen = true;
         }
 
@@ -201,10 +204,10 @@ namespace DRALETO.Encoder.Utils
 			}
 
 			// Zoom and pan/tilt go out as separate requests; a zoom move sends only a Zoom
-			// velocity.
+			// velocity, the direction's sign times Normalize(ZoomSpeed, 0, 1).
 			if (zoom != 0)
             {
-                return getZXml(zoom, Normalize(ZoomSpeed, -1, 1));
+                return getZXml(zoom, Normalize(ZoomSpeed, 0, 1));
             }
             else
             {
@@ -236,7 +239,7 @@ namespace DRALETO.Encoder.Utils
                         "</s:Body>" + Environment.NewLine +
                         "</s:Envelope>";
             // Written culture-invariant, as xs:float needs a point as the decimal separator.
-            xml = xml.Replace("###ZOOM###", zoom.ToString(CultureInfo.InvariantCulture));
+            xml = xml.Replace("###ZOOM###", (zoom * zoomSpeed).ToString(CultureInfo.InvariantCulture));
 
             return xml;
         }

@@ -101,7 +101,7 @@ namespace DRALETO.Encoder.Utils
 				case Command.Home:
 					// Every frame is 7 bytes: sync, address, command1, command2, data1, data2,
 					// checksum.
-					return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x70, 0x00, 0x22, 0x00 });
+					return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x07, 0x00, 0x22, 0x00 });
 				case Command.Init:
 					return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x00, 0x00, 0x00, 0x00 });
 				case Command.MoveUp:

@@ -42,9 +42,8 @@ namespace DRALETO.Encoder.Utils
 		internal SonyCameraControl()
 		{
 			// The base keeps ZoomSpeed on a 0-100 scale and normalizeZoomSpeed maps it down to
-			// 0-7, so a value of 7 here normalizes to 0 (7 * 7 / 100 = 0.49, truncated) and zoom
-			// commands go out at the slowest speed until ZoomSpeed is set.
-			ZoomSpeed = 7;
+			// 0-7, so 100 here gives the top zoom step 7 until ZoomSpeed is set.
+			ZoomSpeed = 100;
 		}
 
 		/// <summary>

@@ -55,6 +55,7 @@ namespace DRALETO.Encoder.Utils
 		/// <param name="portName">Port name</param>
 		public override void Open(string portName)
 		{
+			PortName = portName;
 			IsOpen = true;
 		}
 

@@ -35,6 +35,7 @@ namespace DRALETO.Encoder.Utils
 		/// <param name="portName">Port name</param>
 		public override void Open(string portName)
 		{
+			PortName = portName;
 			IsOpen = true;
 		}
 
