@@ -30,8 +30,8 @@ namespace DRALETO.Framework
         }
 
         /// <summary>
-        /// Ends every process with the given name, not just one. The first failure is caught and
-        /// stops the loop, so any remaining processes are left running.
+        /// Ends every process with the given name, not just one. A process that cannot be ended is
+        /// traced and the others are still ended.
         /// </summary>
         public static void KillProcess(string processName)
         {
@@ -43,7 +43,15 @@ namespace DRALETO.Framework
                 foreach (Process prc in prcList)
                 {
                     Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + string.Format(" - Killing Windows Proces '{0}' ...", processName));
-                    prc.Kill();
+                    try
+                    {
+                        prc.Kill();
+                    }
+                    catch
+                    {
+                        Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + string.Format(" - Killing Windows of Proces '{0}' failed!", processName));
+                        continue;
+                    }
                     Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - Done!");
                 }
             }
@@ -314,10 +322,11 @@ namespace DRALETO.Framework
         private static bool ShouldBeConverted(DateTime getFrom, string pathToDocument)
         {
             LogEntry theLogEntry=null;
+            XmlTextReader xmlreader = null;
             try
             {
                 XmlDocument thedoc = new XmlDocument();
-                XmlTextReader xmlreader = new XmlTextReader(pathToDocument);
+                xmlreader = new XmlTextReader(pathToDocument);
                 // With the resolver set to null, external DTDs and entities are not fetched while
                 // loading.
                 xmlreader.XmlResolver = null;
@@ -343,6 +352,8 @@ namespace DRALETO.Framework
             }
             catch (Exception)
             {
+                if (xmlreader != null)
+                    xmlreader.Close();
                 theLogEntry = new LogEntry();
                 theLogEntry.Message = string.Format("Something went wrong with the following file: '{0}'", pathToDocument);
                 theLogEntry.Title = "Corrupt Recording Details";
@@ -704,7 +715,7 @@ namespace DRALETO.Framework
             int heightPerString = (areaHeight - (stringsToFit.Count * distanceBetweenStringsToFit)) / stringsToFit.Count;
 
             int fontSize;
-            if (areaHeight > 1)
+            if (areaHeight > 1 && heightPerString > 0)
             {
                 fontSize = heightPerString;
             }
@@ -872,7 +883,7 @@ namespace DRALETO.Framework
 
                     // We can not write on a to small bitmap, then we get an
                     // exception.
-                    if ((originalY + daStringOnImage.DaFont.Height) > fasterMemoryBitMap.Height - (2 * marginY))
+                    if ((originalY + daStringOnImage.DaFont.Height) > fasterMemoryBitMap.Height - marginY)
                         break;
 
                     // Should the string center onto the image?

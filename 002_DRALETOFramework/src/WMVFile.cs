@@ -32,9 +32,9 @@ namespace DRALETO.Framework
                 // make double.Parse throw FormatException.
                 string[] lengthArray = lengthFormatted.Split(':');
                 string existingTime = lengthArray[1] + "."+lengthArray[2];
-                double secondsWithDecimal = double.Parse(existingTime, CultureInfo.InvariantCulture);
+                double secondsWithDecimal = double.Parse(lengthArray[0], CultureInfo.InvariantCulture) * 60 + double.Parse(existingTime, CultureInfo.InvariantCulture);
                 // Math.Round uses banker's rounding by default, so 7.5 becomes 8 and 6.5 becomes
-                // 6; the first part of the string never adds to the result.
+                // 6; the first part of the string counts minutes, so "01:07:50" gives 68.
                 int lengthSeconds = (int)Math.Round(secondsWithDecimal);
                 return lengthSeconds.ToString();
             }

@@ -79,7 +79,7 @@ namespace PTZCameraControl.Tests
         [Fact]
         public void WMVFileLengthRoundsTheSecondsPart()
         {
-            Assert.Equal("8", new WMVFile { LengthFormatted = "01:07:50" }.Length);
+            Assert.Equal("68", new WMVFile { LengthFormatted = "01:07:50" }.Length);
             Assert.Equal("6", new WMVFile { LengthFormatted = "00:06:50" }.Length);
             Assert.Equal(string.Empty, new WMVFile().Length);
             Assert.Throws<IndexOutOfRangeException>(() => new WMVFile { LengthFormatted = "07:50" }.Length);
@@ -235,6 +235,7 @@ namespace PTZCameraControl.Tests
                 Assert.True(size.Width < 180 && size.Height < 50);
                 Assert.True(font.Size > 1);
                 Assert.Equal(1f, Utilities.CreateFittedFontOnBitmap(FontFamily.GenericSansSerif, FontStyle.Regular, image, 10, 40, new List<string> { "x" }, 0).Size);
+                Assert.Equal(1f, Utilities.CreateFittedFontOnBitmap(FontFamily.GenericSansSerif, FontStyle.Regular, image, 10, 5, Enumerable.Repeat("x", 10).ToList(), 6).Size);
             }
         }
 

@@ -9,8 +9,7 @@ namespace DRALETO.Framework.Test
     public class ConsoleTest
     {
         /// <summary>
-        /// The list is never cleared, so calling ShowTest twice lists every method found the first
-        /// time again.
+        /// Filled anew by each ShowTest.
         /// </summary>
         IList<MethodInfo> testMethods = new List<MethodInfo>();
         #region public methods
@@ -24,6 +23,7 @@ namespace DRALETO.Framework.Test
              * Retrieve all methods in type t
              ***/
             MethodInfo[] ms = t.GetMethods();
+            testMethods.Clear();
 
             /***
              * Identify all test methods in ms while filtering
@@ -32,9 +32,8 @@ namespace DRALETO.Framework.Test
              ***/
             foreach (MethodInfo m in ms)
             {
-                // Only parameterless methods whose name ends in "Test" are listed; Invoke is later
-                // called with a null target, so an instance method picked here throws instead of
-                // running.
+                // Only parameterless methods whose name ends in "Test" are listed; an instance method
+                // runs on a new instance of its type.
                 if ((m.Name.EndsWith("Test")) && (m.GetParameters().Length == 0))
                     testMethods.Add(m);
             }
@@ -80,13 +79,13 @@ namespace DRALETO.Framework.Test
                         try
                         {
                             // Exceptions thrown by the test arrive wrapped in
-                            // TargetInvocationException, so the printed message is the wrapper's,
-                            // not the test's own.
-                            testMethods[choice - 1].Invoke(null, null);
+                            // TargetInvocationException, so the test's own message is printed.
+                            MethodInfo m = testMethods[choice - 1];
+                            m.Invoke(m.IsStatic ? null : Activator.CreateInstance(m.ReflectedType), null);
                         }
                         catch (Exception ex)
                         {
-                            Console.WriteLine(ex.Message);
+                            Console.WriteLine((ex.InnerException ?? ex).Message);
                         }
                         showTestMethods();
                     }
