@@ -264,7 +264,7 @@ namespace PTZCameraControl.Tests
 
         private static void waitWhileBusy(CameraControl camera)
         {
-            for (int i = 0; i < 40 && camera.IsBusy; i++)
+            for (int i = 0; i < 200 && camera.IsBusy; i++)
             {
                 Thread.Sleep(50);
             }

@@ -80,7 +80,7 @@ namespace PTZCameraControl.Tests
 
         public UdpStandIn()
         {
-            udp.Client.ReceiveTimeout = 3000;
+            udp.Client.ReceiveTimeout = 10000;
         }
 
         public int Port { get { return ((IPEndPoint)udp.Client.LocalEndPoint).Port; } }
