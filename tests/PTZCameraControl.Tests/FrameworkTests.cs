@@ -285,7 +285,7 @@ namespace PTZCameraControl.Tests
         public void ShowTestListsTheTestMethodsAndRunsTheChosenOne()
         {
             var example = new Uri(typeof(ConsoleTestTests).Assembly.CodeBase).LocalPath.Replace(
-                Path.Combine("tests", "PTZCameraControl.Tests", "bin"), Path.Combine("002_DRALETOFramework", "examples", "FrameworkExample", "bin"))
+                Path.Combine("tests", "PTZCameraControl.Tests", "bin"), Path.Combine("examples", "FrameworkExample", "bin"))
                 .Replace("PTZCameraControl.Tests.dll", "FrameworkExample.exe");
             // ConsoleTest reads single keys, which Mono gives only on a terminal: script(1) runs it on one.
             var start = new ProcessStartInfo("script", "-qec \"mono " + example + "\" /dev/null")
