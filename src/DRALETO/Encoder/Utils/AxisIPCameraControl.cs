@@ -138,19 +138,19 @@ namespace DRALETO.Encoder.Utils
 		/// <summary>
 		/// Gets the speed.
 		/// </summary>
-		/// <param name="zoomSpeed">The zoom speed.</param>
+		/// <param name="speed">The pan, tilt or zoom speed.</param>
 		/// <returns></returns>
-		static string getSpeed(int zoomSpeed)
+		static string getSpeed(int speed)
 		{
 			// The multiply and divide by 100 cancel out, so this only clamps the input to 0-100;
 			// e.g. 150 becomes "100" and -5 becomes "0".
-			var normalizedZoomSpeed = (int)(zoomSpeed * 100d / 100d);
-			if (normalizedZoomSpeed > 100)
-				normalizedZoomSpeed = 100;
-			else if (normalizedZoomSpeed < 0)
-				normalizedZoomSpeed = 0;
+			var normalizedSpeed = (int)(speed * 100d / 100d);
+			if (normalizedSpeed > 100)
+				normalizedSpeed = 100;
+			else if (normalizedSpeed < 0)
+				normalizedSpeed = 0;
 
-			return normalizedZoomSpeed.ToString();
+			return normalizedSpeed.ToString();
 		}
 
 		/// <summary>
@@ -278,10 +278,10 @@ namespace DRALETO.Encoder.Utils
 			// If there is a user name, send authentication
 			if (!string.IsNullOrEmpty(userName))
 			{
-				var valueToEncrypt = userName + ":" + password;
+				var credentials = userName + ":" + password;
 				// Basic authentication encodes user:password as ISO-8859-1 bytes then Base64; this
 				// is encoding, not encryption, and characters outside Latin-1 do not survive.
-				var authentication = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(valueToEncrypt));
+				var authentication = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(credentials));
 				request.Headers.Add("Authorization", "Basic " + authentication);
 			}
 
@@ -316,8 +316,8 @@ namespace DRALETO.Encoder.Utils
 			// Sure authentication if it's required.
 			if (!string.IsNullOrEmpty(this.UserName))
 			{
-				var valueToEncrypt = this.UserName + ":" + this.Password;
-				var authentication = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(valueToEncrypt));
+				var credentials = this.UserName + ":" + this.Password;
+				var authentication = Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(credentials));
 				// WebHeaderCollection.Add throws if a restricted header is added twice in some
 				// cases; after the first add the indexer replaces the value so changed credentials
 				// take effect.

@@ -18,7 +18,7 @@ namespace DRALETO.Encoder.Utils
 		}
         #endregion
 
-        #region ● IService implementation
+        #region ● CameraControl overrides
 
         /// <summary>
         /// Sends the command over http.
@@ -69,19 +69,19 @@ namespace DRALETO.Encoder.Utils
 		}
 		#endregion
 
-		static string getSpeed(int zoomSpeed)
+		static string getSpeed(int speed)
 		{
 			// Scales 0-100 onto a single hex digit 0-F with truncation, e.g. 50 gives 7.5, so "7";
 			// out-of-range input is clamped.
-			var speed = (int)(zoomSpeed * 15d / 100d);
-			if (speed > 15)
-				speed = 15;
-			else if (speed < 0)
-				speed = 0;
+			var normalizedSpeed = (int)(speed * 15d / 100d);
+			if (normalizedSpeed > 15)
+				normalizedSpeed = 15;
+			else if (normalizedSpeed < 0)
+				normalizedSpeed = 0;
 
 			// Format "X" with a value of 0-15 always gives one character, which the fixed-width
 			// payload strings below rely on.
-			return speed.ToString("X");
+			return normalizedSpeed.ToString("X");
 		}
 
 		private string getPayload(Command command)

@@ -109,8 +109,8 @@ namespace DRALETO.Encoder.Utils
 
 
         /// <summary>
-        /// Each direction is turned into signs for pan (tilt) and tilt (tiltalternate), then scaled
-        /// by the normalized speeds. Home, stops and presets return complete envelopes early.
+        /// Each direction is turned into signs for pan and tilt, then scaled by the normalized
+        /// speeds. Home, stops and presets return complete envelopes early.
         /// </summary>
         private string getXml(Command command)
         {
@@ -119,46 +119,46 @@ namespace DRALETO.Encoder.Utils
                 return getGoHomeXml();
             }
 
-            int pan = 1;
+            int unit = 1;
+            int pan = 0;
             int tilt = 0;
-            int tiltalternate = 0;
             int zoom = 0;
 
             switch (command)
             {
                 case Command.MoveLeft:
-                    tilt = -pan;
+                    pan = -unit;
                     break;
                 case Command.MoveLeftUp:
-                    tilt = -pan;
-                    tiltalternate = pan;
+                    pan = -unit;
+                    tilt = unit;
                     break;
                 case Command.MoveUp:			
-                    tiltalternate = pan;
+                    tilt = unit;
                     break;
                 case Command.MoveRightUp:
-                    tilt = pan;
-                    tiltalternate = pan;
+                    pan = unit;
+                    tilt = unit;
                     break;
                 case Command.MoveRight:
-                    tilt = pan;
+                    pan = unit;
                     break;
                 case Command.MoveRightDown:
-                    tilt = pan;
-                    tiltalternate = -pan;
+                    pan = unit;
+                    tilt = -unit;
                     break;
                 case Command.MoveDown:						
-                    tiltalternate = -pan;
+                    tilt = -unit;
                     break;
                 case Command.MoveLeftDown:
-                    tilt = -pan;
-                   tiltalternate = -pan;
+                    pan = -unit;
+                   tilt = -unit;
                     break;
                 case Command.ZoomIn:
-                    zoom = pan;
+                    zoom = unit;
                     break;
                 case Command.ZoomOut:
-                    zoom = -pan;
+                    zoom = -unit;
                     break;
 				
                 case Command.MoveStop:
@@ -215,8 +215,8 @@ namespace DRALETO.Encoder.Utils
                 // -Normalize(PanSpeed, 0, 1) and a tilt of 0: the speed sets the size, the
                 // direction the sign.
                 return getPTZXml
-                                (tilt * Normalize(PanSpeed, 0, 1),
-                               tiltalternate * Normalize(TiltSpeed, 0, 1),
+                                (pan * Normalize(PanSpeed, 0, 1),
+                               tilt * Normalize(TiltSpeed, 0, 1),
                                 0);
             }
         }
@@ -439,7 +439,7 @@ namespace DRALETO.Encoder.Utils
         /// Only a hand-written HTTP/1.1 POST to /onvif/device_service is sent. Content-Length
         /// counts UTF-16 chars, which matches the byte count only for ASCII bodies.
         /// </summary>
-        private string Request(string url, string postdata)
+        private string Request(string host, string postdata)
         {
             string result = null;
 
@@ -454,7 +454,7 @@ namespace DRALETO.Encoder.Utils
             HTTPPost += "Connection: close\r\n\r\n";
             HTTPPost += postdata + "\r\n";
 
-            result = SendWebRequest(url, HTTPPost, false);
+            result = SendWebRequest(host, HTTPPost, false);
 
             return result;
 
@@ -464,11 +464,11 @@ namespace DRALETO.Encoder.Utils
         /// The body is sent and then read to end of stream. With no timeout set, a server that
         /// keeps the connection open blocks this call.
         /// </summary>
-        private string SendWebRequest(string url, string request, bool isHttps)
+        private string SendWebRequest(string host, string request, bool isHttps)
         {
             using (TcpClient tcp = new TcpClient())
             {
-                tcp.Connect(url, (isHttps) ? 443 : PortNumber);
+                tcp.Connect(host, (isHttps) ? 443 : PortNumber);
 
                 using (NetworkStream networkStream = tcp.GetStream())
                 {

@@ -169,9 +169,9 @@ namespace DRALETO.Encoder.Utils
 					// ZoomOut begins with the same first frame as ZoomIn; only the second frame
 					// differs.
 					byte[] cameraZoom1 = addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x25, 0x00, Pelco_DZoomSpeed, 0x00 });
-					byte[] cameraFocusNeer = addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x40, 0x40, 0x00, 0x00 });
+					byte[] cameraFocusNear = addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x40, 0x40, 0x00, 0x00 });
 
-					return cameraZoom1.Concat(cameraFocusNeer).ToArray();
+					return cameraZoom1.Concat(cameraFocusNear).ToArray();
 
 				case Command.ZoomStop:
 					return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x00, 0x00, 0x00, 0x00 });

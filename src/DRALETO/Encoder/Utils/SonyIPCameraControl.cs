@@ -19,7 +19,7 @@ namespace DRALETO.Encoder.Utils
 			AllowCustomPortNumber = true;
 		}
 
-		#region ● IService implementation
+		#region ● CameraControl overrides
 
 		/// <summary>
 		/// Sends the command.

@@ -19,7 +19,7 @@ namespace DRALETO.Encoder.Utils
 			PortNumber = 52381;
             IPCamera = true;
 		}
-		#region ● IService implementation
+		#region ● CameraControl overrides
 
 		/// <summary>
 		/// Opens the port
