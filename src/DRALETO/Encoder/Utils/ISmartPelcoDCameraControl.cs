@@ -40,7 +40,7 @@ namespace DRALETO.Encoder.Utils
             {
                 // Maps 0..100 percent onto 0..63. For example, 40 percent gives (byte)25.2 = 25.
                 // Values over about 405 percent wrap when cast to byte.
-                return (byte)((decimal)this.PanSpeed / 100 * 0x3F);
+                return (byte)((decimal)this.PanSpeed / 100 * Pelco_DPanSpeedMax);
             }
         }
 
@@ -48,7 +48,7 @@ namespace DRALETO.Encoder.Utils
         {
             get
             {
-                return (byte)((decimal)this.TiltSpeed / 100 * 0x3f);
+                return (byte)((decimal)this.TiltSpeed / 100 * Pelco_DTiltSpeedMax);
             }
         }
 
@@ -56,7 +56,7 @@ namespace DRALETO.Encoder.Utils
         {
             get
             {
-                return (byte)((decimal)this.ZoomSpeed / 100 * 0x9 );
+                return (byte)((decimal)this.ZoomSpeed / 100 * Pelco_DZoomSpeedMax);
             }
         }
 
@@ -209,9 +209,7 @@ namespace DRALETO.Encoder.Utils
                 case Command.UnInit:
                     {
                         // Sent by Close before the port is closed.
-                        var unInitCommand = addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x07, 0x00, 0x50, 0x00 });
-                        
-                        return unInitCommand;
+                        return addChecksumModulo256(new byte[] { 0xFF, Pelco_DCameraNumber, 0x00, 0x07, 0x00, 0x50, 0x00 });
 
                     }
                 case Command.GoPreset80:  // Pelco D camera need 7, 80 command to move to that preset point.

@@ -70,7 +70,7 @@ namespace DRALETO.Encoder.Utils
 		{
 			get
 			{
-				return (byte)((decimal)this.PanSpeed / 100m * (decimal)ISmartViscaPanSpeedMax);
+				return (byte)((decimal)this.PanSpeed / 100m * ISmartViscaPanSpeedMax);
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace DRALETO.Encoder.Utils
 		{
 			get
 			{
-				return (byte)((decimal)this.TiltSpeed / 100m * (decimal)ISmartViscaTiltSpeedMax);
+				return (byte)((decimal)this.TiltSpeed / 100m * ISmartViscaTiltSpeedMax);
 			}
 		}
 

@@ -58,14 +58,14 @@ namespace DRALETO.Encoder.Utils
         /// </summary>
         public override void SendCommand(Command command)
         {
-            string response = sendCommand(command);
+            sendCommand(command);
 
             // If the authentication didn't work, switch auth methods and try again
             if (authenticationScheme == AuthenticationScheme.Unknown)
             {
                 authenticationScheme = AuthenticationScheme.Digest;
 
-                response = sendCommand(command);
+                sendCommand(command);
             }
         }
 
@@ -342,7 +342,7 @@ namespace DRALETO.Encoder.Utils
 
             // The preset string must not contain XML special characters, because it is inserted
             // without escaping.
-            return xml.Replace("###PRESET###", preset.ToString());
+            return xml.Replace("###PRESET###", preset);
         }
 
         private string getGotoPresetXml(string preset)
@@ -361,7 +361,7 @@ namespace DRALETO.Encoder.Utils
                         "</s:Body>" + Environment.NewLine +
                         "</s:Envelope>";
 
-            return xml.Replace("###PRESET###", preset.ToString());
+            return xml.Replace("###PRESET###", preset);
         }
 
         /// <summary>
@@ -441,8 +441,6 @@ namespace DRALETO.Encoder.Utils
         /// </summary>
         private string Request(string host, string postdata)
         {
-            string result = null;
-
             //非GETコマンド用
             string HTTPPost = "POST /onvif/device_service HTTP/1.1\r\n";
 
@@ -454,9 +452,7 @@ namespace DRALETO.Encoder.Utils
             HTTPPost += "Connection: close\r\n\r\n";
             HTTPPost += postdata + "\r\n";
 
-            result = SendWebRequest(host, HTTPPost, false);
-
-            return result;
+            return SendWebRequest(host, HTTPPost, false);
 
         }
 

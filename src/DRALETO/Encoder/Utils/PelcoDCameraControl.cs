@@ -58,7 +58,7 @@ namespace DRALETO.Encoder.Utils
 		{
 			get
 			{
-				return (byte)((decimal)this.PanSpeed / 100m * (decimal)Pelco_DPanSpeedMax);
+				return (byte)((decimal)this.PanSpeed / 100m * Pelco_DPanSpeedMax);
 			}
 		}
 
@@ -66,7 +66,7 @@ namespace DRALETO.Encoder.Utils
 		{
 			get
 			{
-				return (byte)((decimal)this.TiltSpeed / 100m * (decimal)Pelco_DTiltSpeedMax);
+				return (byte)((decimal)this.TiltSpeed / 100m * Pelco_DTiltSpeedMax);
 			}
 		}
 
@@ -77,7 +77,7 @@ namespace DRALETO.Encoder.Utils
 		{
 			get
 			{
-				return (byte)((decimal)this.ZoomSpeed / 100m * (decimal)Pelco_DZoomSpeedMax);
+				return (byte)((decimal)this.ZoomSpeed / 100m * Pelco_DZoomSpeedMax);
 			}
 		}
 

@@ -64,7 +64,7 @@ namespace DRALETO.Encoder.Utils
 			// PanSpeed is a 0-100 percentage scaled onto 0x00-0x18 and truncated, e.g. 50 gives 50
 			// * 24 / 100 = 12 (0x0C); the cast to byte is not clamped, so values above 100 or
 			// below 0 are passed through unchecked.
-			get { return (byte) ((decimal) PanSpeed * (decimal) SonyPanSpeedMax / 100); }
+			get { return (byte) ((decimal) PanSpeed * SonyPanSpeedMax / 100); }
 		}
 
 		/// <summary>
@@ -73,7 +73,7 @@ namespace DRALETO.Encoder.Utils
 		protected byte SonyTiltSpeed
 		{
 			// Same scaling as pan: TiltSpeed 100 gives 0x18, 10 gives 2.4 truncated to 2.
-			get { return (byte) ((decimal) TiltSpeed * (decimal) SonyTiltSpeedMax / 100); }
+			get { return (byte) ((decimal) TiltSpeed * SonyTiltSpeedMax / 100); }
 		}
 
 		/// <summary>

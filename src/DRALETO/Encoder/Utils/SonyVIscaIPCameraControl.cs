@@ -713,7 +713,7 @@ namespace DRALETO.Encoder.Utils
 		/// </summary>
 		protected new byte SonyCameraNumber
 		{
-			get { return 0x81; }
+			get { return SonyFirstCameraNumber; }
 		}
 		#endregion
 	}
