@@ -140,12 +140,12 @@ class UIHelper
 
     public static CommandItem CreateCommandItem(string name, string category, string type, int left, int top, int width, int height)
     {
-        return CreateCommandItem(name, category, type, left, top, width, height, null, (string)null);
+        return CreateCommandItem(name, category, type, left, top, width, height, null, null);
     }
 
     public static CommandItem CreateCommandItem(string name, string category, string type, int left, int top, int width, int height, IDictionary<string, object> options)
     {
-        return CreateCommandItem(name, category, type, left, top, width, height, null, (string)null, options);
+        return CreateCommandItem(name, category, type, left, top, width, height, null, null, options);
     }
 
     public static CommandItem CreateCommandItem(string name, string category, string type, int left, int top, int width, int height, object value, string confirmationMessage)
@@ -225,7 +225,7 @@ class UIHelper
 
     public static void ShowWarningMessage(string message)
     {
-        var result = MessageBox.Show(message);
+        MessageBox.Show(message);
     }
 
     public static void ShowException(System.Exception ex)
@@ -252,8 +252,6 @@ class UIHelper
         {
             return false;
         }
-
-        var name = commandItemControls[1] as string;
 
         if (c is RadioButton && ((RadioButton)c).IsChecked != true)
         {
