@@ -391,45 +391,45 @@ namespace DRALETO.Framework
             ArrayList pathsToRecordings = new ArrayList();
 
             Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - Start loading from filesystem");
-            // Expects the layout root\a\b\c\recording, and parses the second, third and fourth
+            // Expects the layout root\a\b\c\d\recording, and parses the second, third and fourth
             // levels as year, month and day. The first level is only walked and is never parsed.
-            string[] yearLevel = Directory.GetDirectories(recordingsDirectory);
-            foreach (string yearPath in yearLevel)
+            string[] firstLevel = Directory.GetDirectories(recordingsDirectory);
+            foreach (string firstLevelPath in firstLevel)
             {
-                string[] monthLevel = Directory.GetDirectories(yearPath);
-                foreach (string monthPath in monthLevel)
+                string[] yearLevel = Directory.GetDirectories(firstLevelPath);
+                foreach (string yearPath in yearLevel)
                 {
                     int year;
                     try
                     {
                         // A folder whose name is not a number is skipped with its whole subtree.
-                        year = Convert.ToInt32(monthPath.Substring(monthPath.LastIndexOf("\\") + 1));
+                        year = Convert.ToInt32(yearPath.Substring(yearPath.LastIndexOf("\\") + 1));
                     }
                     catch
                     {
                         continue;
                     }
                     
-                    string[] dayLevel = Directory.GetDirectories(monthPath);
-                    foreach (string dayPath in dayLevel)
+                    string[] monthLevel = Directory.GetDirectories(yearPath);
+                    foreach (string monthPath in monthLevel)
                     {
                         int month;
                         try
                         {
-                            month = Convert.ToInt32(dayPath.Substring(dayPath.LastIndexOf("\\") + 1));
+                            month = Convert.ToInt32(monthPath.Substring(monthPath.LastIndexOf("\\") + 1));
                         }
                         catch
                         {
                             continue;
                         }
 
-                        string[] recordingLevel = Directory.GetDirectories(dayPath);
-                        foreach (string recordingPath in recordingLevel)
+                        string[] dayLevel = Directory.GetDirectories(monthPath);
+                        foreach (string dayPath in dayLevel)
                         {
                             int day;
                             try
                             {
-                                day = Convert.ToInt32(recordingPath.Substring(recordingPath.LastIndexOf("\\") + 1));
+                                day = Convert.ToInt32(dayPath.Substring(dayPath.LastIndexOf("\\") + 1));
                             }
                             catch
                             {
@@ -437,7 +437,7 @@ namespace DRALETO.Framework
                             }
 
 
-                            string[] allRecordingDirs = Directory.GetDirectories(recordingPath);
+                            string[] allRecordingDirs = Directory.GetDirectories(dayPath);
                             foreach (string recordingDir in allRecordingDirs)
                             {
                                 // The time is midnight, so a recording made on the same day as
@@ -485,13 +485,11 @@ namespace DRALETO.Framework
             string funcName = "Utilities.CopyLocalPlaybackFiles";
             Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - Start, [sourcefolder]: '" + sourcefolder + "', [destinationDirectory]: '" + destinationDirectory + "'");
 
-            string[] photoFileName = Directory.GetFiles(sourcefolder);
-            string photo;
+            string[] fileNames = Directory.GetFiles(sourcefolder);
             FileInfo file;
-            foreach (string aPhotoFileName in photoFileName)
+            foreach (string fileName in fileNames)
             {
-                photo = aPhotoFileName;
-                file = new FileInfo(photo);
+                file = new FileInfo(fileName);
                 if (!Directory.Exists(destinationDirectory))
                 {
                     Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - Creating Directory: '" + destinationDirectory + "'");
@@ -499,18 +497,17 @@ namespace DRALETO.Framework
                 }
                 Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - Copying file: '" + file.Name + "'");
                 // Existing files are overwritten.
-                File.Copy(photo, destinationDirectory + file.Name, true);
+                File.Copy(fileName, destinationDirectory + file.Name, true);
             }
 
             // Recursive call to all subdirectories.
             string[] subDirectories = Directory.GetDirectories(sourcefolder);
-            string name, subroot;
+            string name;
             foreach (string folder in subDirectories)
             {
-                subroot = folder;
-                name = subroot.Substring(subroot.LastIndexOf("\\") + 1) + "\\";
+                name = folder.Substring(folder.LastIndexOf("\\") + 1) + "\\";
                 Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - Recursive call!");
-                CopyFilesRecursive(subroot + "\\", destinationDirectory + name);
+                CopyFilesRecursive(folder + "\\", destinationDirectory + name);
             }
             Trace.WriteLineIf(TracingVariables.TraceSwitch.Enabled, funcName + " - End");
         }
@@ -867,7 +864,7 @@ namespace DRALETO.Framework
 
             // Locking the bitmap will not help in cases where we need to read
             // and write the same BitMap object in the common case we should use metaDataImage.Clone() 
-            Bitmap fasterMemoryBitMap = new Bitmap((System.Drawing.Image)metaDataImage);
+            Bitmap fasterMemoryBitMap = new Bitmap(metaDataImage);
 
             using (Graphics daNewGraphicsImage = Graphics.FromImage(fasterMemoryBitMap))
             {
